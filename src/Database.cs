@@ -62,8 +62,8 @@ public class LetterManager
     public Letter GetNext(int era)
     {
         // Draws from the shared bucket and the era bucket as one range; with 10 shared and 5 era
-        // letters it returns 0 to 13. The int overload of Random.Range excludes its upper bound.
-        int rng = UnityEngine.Random.Range(0, stdLenght + SortedLetters[era].Count - 1);
+        // letters it returns 0 to 14. The int overload of Random.Range excludes its upper bound.
+        int rng = UnityEngine.Random.Range(0, stdLenght + SortedLetters[era].Count);
 
         if (rng < stdLenght)
         {

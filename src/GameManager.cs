@@ -210,7 +210,7 @@ public class GameManager : MonoBehaviour
     {
         note.SetActive(false);
         game.SetActive(true);
-        BackgroundManager.SetBackground(BackgroundType.Game, era);
+        BackgroundManager.SetBackground(BackgroundType.Game, era, state);
     }
 
     private void DeathButtonClicked()
@@ -225,6 +225,8 @@ public class GameManager : MonoBehaviour
         environment = 0f;
         influence = 0f;
         era = 1;
+        turnCounter = 0;
+        noteButton.transform.position = new Vector3(0.875f * Screen.width, 0.8203f * Screen.height, 0);
     }
 
     /// <summary>
