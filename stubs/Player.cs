@@ -166,9 +166,12 @@ public static class Player
     {
         MonoBehaviour[] behaviours = GameObject.all.Where(o => o.activeInHierarchy)
             .SelectMany(o => o.GetComponents<MonoBehaviour>()).ToArray();
-        foreach (MonoBehaviour behaviour in behaviours.Where(started.Add))
+        foreach (MonoBehaviour behaviour in behaviours)
         {
-            Call(behaviour, "Start");
+            if (started.Add(behaviour))
+            {
+                Call(behaviour, "Start");
+            }
         }
         foreach (MonoBehaviour behaviour in behaviours)
         {
@@ -177,10 +180,13 @@ public static class Player
 
         Input.mouseDown = false;
         Input.mouseUp = false;
-        if (Input.touchCount != 0)
+        if (Input.touchCount != 0 && Input.touches[0].phase == TouchPhase.Ended)
         {
-            Input.touches = Input.touches[0].phase == TouchPhase.Ended ? new Touch[0]
-                : new[] { new Touch { phase = TouchPhase.Stationary, position = Input.touches[0].position } };
+            Input.touches = new Touch[0];
+        }
+        else if (Input.touchCount != 0)
+        {
+            Input.touches[0].phase = TouchPhase.Stationary;
         }
     }
 

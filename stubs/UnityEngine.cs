@@ -82,11 +82,12 @@ namespace UnityEngine
         /// </summary>
         public static Object Load(string path)
         {
-            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), path + ".*"))
+            string file = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), path + ".*").FirstOrDefault();
+            if (file == null)
             {
-                return file.EndsWith(".png") ? new Sprite { name = path } : new TextAsset { name = path, text = File.ReadAllText(file) };
+                return null;
             }
-            return null;
+            return file.EndsWith(".png") ? new Sprite { name = path } : new TextAsset { name = path, text = File.ReadAllText(file) };
         }
 
         public static T Load<T>(string path) where T : Object => Load(path) as T;
