@@ -180,13 +180,16 @@ public static class Player
 
         Input.mouseDown = false;
         Input.mouseUp = false;
-        if (Input.touchCount != 0 && Input.touches[0].phase == TouchPhase.Ended)
+        if (Input.touchCount != 0)
         {
-            Input.touches = new Touch[0];
-        }
-        else if (Input.touchCount != 0)
-        {
-            Input.touches[0].phase = TouchPhase.Stationary;
+            if (Input.touches[0].phase == TouchPhase.Ended)
+            {
+                Input.touches = new Touch[0];
+            }
+            else
+            {
+                Input.touches[0].phase = TouchPhase.Stationary;
+            }
         }
     }
 
