@@ -86,11 +86,9 @@ class Database : MonoBehaviour
     /// </summary>
     void Start()
     {
-        TextAsset json = (Resources.Load("letters") as TextAsset);
+        TextAsset json = Resources.Load("letters") as TextAsset;
 
-        var answers = JsonConvert.DeserializeObject<LetterManager>(json.text);
-
-        letterManager = answers;
+        letterManager = JsonConvert.DeserializeObject<LetterManager>(json.text);
 
         letterManager.Sort();        
     }
