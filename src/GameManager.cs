@@ -266,9 +266,8 @@ public class GameManager : MonoBehaviour
         }
 
         CheckDeath();
-        Letter l = Database.GetNext(era);
-        current = l;
-        letterText.text = l.Title + "," + Environment.NewLine + l.Text + Environment.NewLine + l.Question;
+        current = Database.GetNext(era);
+        letterText.text = current.Title + "," + Environment.NewLine + current.Text + Environment.NewLine + current.Question;
 
         turnCounter++;
         // The counter is reduced by 20 rather than set to 0, so any surplus turns carry over into
