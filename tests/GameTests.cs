@@ -1,4 +1,4 @@
-// Runs the jobs through the player's scene, frames and input. The code keeps static state, so all
+// Plays the game through the player's scene, frames and input. The code keeps static state, so all
 // tests stand in this one class, which xunit runs one test at a time.
 using System;
 using System.Collections.Generic;
